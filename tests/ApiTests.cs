@@ -16,9 +16,10 @@ namespace ObroVia.Tests
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
+            string url = $"http://127.0.0.1:{port}/";
 
             HttpListener listener = new HttpListener();
-            listener.Prefixes.Add($"http://127.0.0.1:{port}/");
+            listener.Prefixes.Add(url);
             listener.Start();
             listener.GetContextAsync().ContinueWith(t =>
             {
@@ -27,7 +28,7 @@ namespace ObroVia.Tests
                 t.Result.Response.Close();
                 listener.Stop();
             });
-            return $"http://127.0.0.1:{port}/";
+            return url;
         }
 
         private static (bool, T) Wait<T>(Action<Action<bool, T>> call)
