@@ -39,8 +39,6 @@ namespace ObroVia
 
             if (ActiveNetworkInterface != null) 
             {
-                ManagementObject ActiveManagementObject = null;
-
                 foreach (
                     ManagementObject objMO in
                     new ManagementClass("Win32_NetworkAdapterConfiguration").GetInstances()
@@ -54,8 +52,7 @@ namespace ObroVia
                         objMO["Description"].ToString().Equals(ActiveNetworkInterface.Description)
                     )
                     {
-                        ActiveManagementObject = objMO;
-                        return (ActiveNetworkInterface, ActiveManagementObject);
+                        return (ActiveNetworkInterface, objMO);
                     }
                 }
             }
